@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Web.Http;
+using AlsaTia.Models;
+using AlsaTia.Class;
+
+namespace AlsaTia.Controllers
+{
+    public class DeleteController : ApiController
+    {
+        [HttpGet]
+        public IHttpActionResult Delete(int id)
+        {
+            if (id <= 0)
+                return BadRequest("Not a valid user id");
+
+            DataAccessFunctions dataAccess = new DataAccessFunctions();
+            DataTable dt = new DataTable();
+            Exception Exception = new Exception();
+            Exception = null;
+            Users usr = new Users();
+            SqlParameter[] Parameters = new SqlParameter[2];
+            for (int i = 0; i < Parameters.Length; i++)
+            {
+                Parameters[i] = new SqlParameter();
+            }
+            Parameters[0].ParameterName = "@UserId";
+            Parameters[0].Direction = ParameterDirection.Input;
+            Parameters[0].SqlDbType = SqlDbType.Int;
+            Parameters[0].Value = id;
+            Parameters[1].ParameterName = "@Query";
+            Parameters[1].Direction = ParameterDirection.Input;
+            Parameters[1].SqlDbType = SqlDbType.Int;
+            Parameters[1].Value = 3;
+            List<Users> lst = new List<Users>();
+            int res = dataAccess.dalvazoExecuteNonQuery("CrudOperationUsers", ref Exception, ref Parameters);
+            return Ok("Delete Sucessfully");
+        }
+    }
+}
