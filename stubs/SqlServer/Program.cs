@@ -40,12 +40,12 @@ void Serve(TcpClient client)
             Send(stream, ((MemoryStream)reply.BaseStream).ToArray());
         }
     }
-    catch (Exception e) when (e is not EndOfStreamException)
-    {
-        Console.WriteLine(e.Message);
-    }
     catch (EndOfStreamException)
     {
+    }
+    catch (Exception e)
+    {
+        Console.WriteLine(e.Message);
     }
 }
 
@@ -122,9 +122,12 @@ void Rpc(BinaryReader r, BinaryWriter w)
                 count = id is int added && users.TryAdd(added, row) ? 1 : 0;
                 break;
             case 2:
-                count = id is int updated && users.ContainsKey(updated) ? 1 : 0;
-                if (count == 1)
-                    users[id!.Value] = row;
+                count = 0;
+                if (id is int updated && users.ContainsKey(updated))
+                {
+                    users[updated] = row;
+                    count = 1;
+                }
                 break;
             case 3:
                 count = id is int deleted && users.Remove(deleted) ? 1 : 0;
