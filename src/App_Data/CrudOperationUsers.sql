@@ -1,6 +1,7 @@
 -- The database of the user jobs, for SQL Server: table Users and the procedure CrudOperationUsers,
 -- which the controllers call through DataAccessFunctions with @Query
--- 1 insert (when no user has that id), 2 update, 3 delete, 4 all users, 5 the user with that id.
+-- 1 insert (when no user has that id), 2 update, 3 delete, 4 all users, 5 the user with that id,
+-- and the SQL login that src/Web.config names (UserID, Password).
 CREATE DATABASE AlsaTia;
 GO
 USE AlsaTia;
@@ -38,4 +39,8 @@ BEGIN
     ELSE IF @Query = 5
         SELECT Userid, Name, Email, MobileNo, RoleType, Status FROM Users WHERE Userid = @UserId;
 END
+GO
+CREATE LOGIN alsatia WITH PASSWORD = 'alsatia', CHECK_POLICY = OFF;
+CREATE USER alsatia FOR LOGIN alsatia;
+GRANT EXECUTE ON CrudOperationUsers TO alsatia;
 GO

@@ -40,7 +40,7 @@ namespace AlsaTia.Class
                 SqlConnectionStringBuilder connectionString = new SqlConnectionStringBuilder();
                 connectionString.DataSource = Server;
                 connectionString.InitialCatalog = Database;
-                connectionString.IntegratedSecurity = true;
+                connectionString.IntegratedSecurity = false;
                 connectionString.UserID = User_ID;
                 connectionString.Password = Password;
                 ConnectionString = connectionString.ToString();

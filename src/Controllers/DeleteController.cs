@@ -38,7 +38,14 @@ namespace AlsaTia.Controllers
             Parameters[1].Value = 3;
             List<Users> lst = new List<Users>();
             int res = dataAccess.dalvazoExecuteNonQuery("CrudOperationUsers", ref Exception, ref Parameters);
-            return Ok("Delete Sucessfully");
+            if (res > 0)
+            {
+                return Ok("Delete Sucessfully");
+            }
+            else
+            {
+                return (BadRequest("Error while deleting in db"));
+            }
         }
     }
 }

@@ -1,8 +1,8 @@
 // Stands in for SQL Server, which can't be had on these machines. It speaks the part of TDS that the
-// application's SqlClient uses (PRELOGIN, LOGIN7, RPC) on 127.0.0.1, accepts the login's Kerberos ticket
-// without checking it, and runs the procedure CrudOperationUsers as src/App_Data/CrudOperationUsers.sql
+// application's SqlClient uses (PRELOGIN, LOGIN7, RPC) on 127.0.0.1, accepts the one SQL login given to it
+// and refuses any other, and runs the procedure CrudOperationUsers as src/App_Data/CrudOperationUsers.sql
 // defines it, on a Users table held in memory.
-// Usage: SqlServer [port]   (1433 when none is given)
+// Usage: SqlServer port login password
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -11,7 +11,7 @@ string[] columns = ["Userid", "Name", "Email", "MobileNo", "RoleType", "Status"]
 byte[] collation = [0x09, 0x04, 0xD0, 0x00, 0x34];
 var users = new SortedDictionary<int, object?[]>();
 
-var listener = new TcpListener(IPAddress.Loopback, args.Length > 0 ? int.Parse(args[0]) : 1433);
+var listener = new TcpListener(IPAddress.Loopback, int.Parse(args[0]));
 listener.Start();
 Console.WriteLine($"SQL Server stand-in listening on {listener.LocalEndpoint}");
 while (true)
@@ -32,7 +32,7 @@ void Serve(TcpClient client)
             if (type == 0x12)
                 reply.Write([0x00, 0x00, 0x0B, 0x00, 0x06, 0x01, 0x00, 0x11, 0x00, 0x01, 0xFF, 15, 0, 0x07, 0xD0, 0, 0, 0x02]);
             else if (type == 0x10)
-                LoginAck(reply);
+                Login(message, reply);
             else if (type == 0x03)
                 Rpc(new BinaryReader(new MemoryStream(message)), reply);
             else
@@ -73,8 +73,28 @@ void Send(Stream stream, byte[] data)
     }
 }
 
-void LoginAck(BinaryWriter w)
+void Login(byte[] message, BinaryWriter w)
 {
+    // LOGIN7 gives each field's offset and length in characters; the password's bytes are XORed with 0xA5 after a nibble swap.
+    byte[] Field(int at) => message.AsSpan(BitConverter.ToUInt16(message, at), BitConverter.ToUInt16(message, at + 2) * 2).ToArray();
+    var user = Encoding.Unicode.GetString(Field(40));
+    var password = Encoding.Unicode.GetString(Field(44).Select(b => (byte)((b ^ 0xA5) << 4 | (b ^ 0xA5) >> 4)).ToArray());
+    if (!user.Equals(args[1], StringComparison.OrdinalIgnoreCase) || password != args[2])
+    {
+        Token(w, 0xAA, t =>
+        {
+            t.Write(18456);
+            t.Write([1, 14]);
+            var text = Encoding.Unicode.GetBytes($"Login failed for user '{user}'.");
+            t.Write((ushort)(text.Length / 2));
+            t.Write(text);
+            BVarChar(t, "SQL Server stand-in");
+            BVarChar(t, "");
+            t.Write(1);
+        });
+        Done(w, 0xFD, 2, 0);
+        return;
+    }
     Token(w, 0xAD, t => { t.Write((byte)1); t.Write([0x74, 0, 0, 4]); BVarChar(t, "SQL Server stand-in"); t.Write([15, 0, 0, 0]); });
     Token(w, 0xE3, t => { t.Write((byte)4); BVarChar(t, "4096"); BVarChar(t, "4096"); });
     Token(w, 0xE3, t => { t.Write((byte)7); t.Write((byte)5); t.Write(collation); t.Write((byte)0); });
