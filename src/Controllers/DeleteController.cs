@@ -19,10 +19,8 @@ namespace AlsaTia.Controllers
                 return BadRequest("Not a valid user id");
 
             DataAccessFunctions dataAccess = new DataAccessFunctions();
-            DataTable dt = new DataTable();
             Exception Exception = new Exception();
             Exception = null;
-            Users usr = new Users();
             SqlParameter[] Parameters = new SqlParameter[2];
             for (int i = 0; i < Parameters.Length; i++)
             {
@@ -36,7 +34,6 @@ namespace AlsaTia.Controllers
             Parameters[1].Direction = ParameterDirection.Input;
             Parameters[1].SqlDbType = SqlDbType.Int;
             Parameters[1].Value = 3;
-            List<Users> lst = new List<Users>();
             int res = dataAccess.dalvazoExecuteNonQuery("CrudOperationUsers", ref Exception, ref Parameters);
             if (res > 0)
             {

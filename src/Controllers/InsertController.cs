@@ -17,10 +17,8 @@ namespace AlsaTia.Controllers
             if (id <= 0)
                 return BadRequest("Not a valid user id");
             DataAccessFunctions dataAccess = new DataAccessFunctions();
-            DataTable dt = new DataTable();
             Exception Exception = new Exception();
             Exception = null;
-            Users usr = new Users();
             SqlParameter[] Parameters = new SqlParameter[7];
             for (int i = 0; i < Parameters.Length; i++)
             {

@@ -21,7 +21,6 @@ namespace AlsaTia.Controllers
             DataTable dt = new DataTable();
             Exception Exception = new Exception();
             Exception = null;
-            Users usr = new Users();
             SqlParameter[] Parameters = new SqlParameter[1];
             for (int i = 0; i < Parameters.Length; i++)
             {
@@ -54,7 +53,6 @@ namespace AlsaTia.Controllers
             DataTable dt = new DataTable();
             Exception Exception = new Exception();
             Exception = null;
-            Users usr = new Users();
             SqlParameter[] Parameters = new SqlParameter[2];
             for (int i = 0; i < Parameters.Length; i++)
             {
