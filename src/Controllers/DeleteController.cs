@@ -19,8 +19,7 @@ namespace AlsaTia.Controllers
                 return BadRequest("Not a valid user id");
 
             DataAccessFunctions dataAccess = new DataAccessFunctions();
-            Exception Exception = new Exception();
-            Exception = null;
+            Exception Exception = null;
             SqlParameter[] Parameters = new SqlParameter[2];
             for (int i = 0; i < Parameters.Length; i++)
             {

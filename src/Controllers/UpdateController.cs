@@ -17,8 +17,7 @@ namespace AlsaTia.Controllers
             if (id <= 0)
                 return BadRequest("Not a valid user id");
             DataAccessFunctions dataAccess = new DataAccessFunctions();
-            Exception Exception = new Exception();
-            Exception = null;
+            Exception Exception = null;
             SqlParameter[] Parameters = new SqlParameter[7];
             for (int i = 0; i < Parameters.Length; i++)
             {

@@ -19,8 +19,7 @@ namespace AlsaTia.Controllers
         {
             DataAccessFunctions dataAccess = new DataAccessFunctions();
             DataTable dt = new DataTable();
-            Exception Exception = new Exception();
-            Exception = null;
+            Exception Exception = null;
             SqlParameter[] Parameters = new SqlParameter[1];
             for (int i = 0; i < Parameters.Length; i++)
             {
@@ -51,8 +50,7 @@ namespace AlsaTia.Controllers
         {
             DataAccessFunctions dataAccess = new DataAccessFunctions();
             DataTable dt = new DataTable();
-            Exception Exception = new Exception();
-            Exception = null;
+            Exception Exception = null;
             SqlParameter[] Parameters = new SqlParameter[2];
             for (int i = 0; i < Parameters.Length; i++)
             {
